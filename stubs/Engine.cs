@@ -14,7 +14,7 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
-        public const float FrameTime = 1f / 60f, FixedTime = 0.02f;
+        private const float FrameTime = 1f / 60f, FixedTime = 0.02f;
 
         internal static readonly List<Component> scene = new List<Component>();
         internal static readonly List<GameObject> doomed = new List<GameObject>();
