@@ -51,18 +51,23 @@ namespace UnityEngine
 
         internal void Step(float dt, List<BoxCollider2D> boxes)
         {
-            if (constraints == RigidbodyConstraints2D.FreezePosition)
+            // A frozen body stays put but still keeps track of what it touches.
+            bool frozen = constraints == RigidbodyConstraints2D.FreezePosition;
+            Vector2 pos = transform.position;
+            if (frozen)
             {
                 velocity = Vector2.zero;
-                return;
             }
-            velocity.y -= 9.81f * dt;
-            Vector2 pos = (Vector2)transform.position + velocity * dt;
-            foreach (var joint in gameObject.components.OfType<DistanceJoint2D>().Where(j => j.enabled))
+            else
             {
-                Vector2 n = (pos - joint.connectedAnchor).normalized;
-                pos = joint.connectedAnchor + n * joint.distance;
-                velocity -= n * Vector2.Dot(velocity, n);
+                velocity.y -= 9.81f * dt;
+                pos += velocity * dt;
+                foreach (var joint in gameObject.components.OfType<DistanceJoint2D>().Where(j => j.enabled))
+                {
+                    Vector2 n = (pos - joint.connectedAnchor).normalized;
+                    pos = joint.connectedAnchor + n * joint.distance;
+                    velocity -= n * Vector2.Dot(velocity, n);
+                }
             }
 
             var touching = new List<BoxCollider2D>();
@@ -78,13 +83,17 @@ namespace UnityEngine
                         continue;
                     }
                     touching.Add(box);
+                    if (frozen || overlapX <= 0 || overlapY <= 0)
+                    {
+                        continue;
+                    }
                     // Out along the shallower axis, losing the speed that points into the box.
-                    if (overlapX > 0 && overlapY > 0 && overlapX < overlapY)
+                    if (overlapX < overlapY)
                     {
                         pos.x += d.x < 0 ? -overlapX : overlapX;
                         velocity.x = velocity.x * d.x < 0 ? 0 : velocity.x;
                     }
-                    else if (overlapX > 0 && overlapY > 0)
+                    else
                     {
                         pos.y += d.y < 0 ? -overlapY : overlapY;
                         velocity.y = velocity.y * d.y < 0 ? 0 : velocity.y;

@@ -117,7 +117,11 @@ public class GameplayTests : GameTest
     public void TheAdGivesOneExtraLifeAndTheLengthCountsOnce()
     {
         Assert.False(Scene.adButton.interactable);
-        DieAt(35);
+        Play("press", "release");
+        Put(Obstacles[1].transform.position.x, Collider(1).position.y + Collider(1).localScale.y / 2 + 0.4f);
+        Play("wait 20");
+        Wall.transform.position = Player.position + new Vector3(2, 0, 0);
+        Play("wait 2");
         Assert.True(Scene.adButton.interactable);
         float wall = Wall.transform.position.x;
         Obstacle old = Obstacles[0];
@@ -126,6 +130,8 @@ public class GameplayTests : GameTest
         Assert.Equal(wall - 50, Wall.transform.position.x);
         Assert.False(Scene.gameOver.activeSelf);
         Assert.True(old == null && Obstacles.Count == 3);
+        Play("wait 3", "press");
+        Assert.True(Rope.enabled);
 
         DieAt(65);
         Assert.False(Scene.adButton.interactable);
