@@ -143,7 +143,10 @@ public class GameScene
         return text.AddComponent<TextMeshProUGUI>();
     }
 
-    private static FieldInfo Field(object target, string name) =>
+    /// <summary>
+    /// A private field of a script, as the scene fills it.
+    /// </summary>
+    public static FieldInfo Field(object target, string name) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
 
     private static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);

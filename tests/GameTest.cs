@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -33,8 +32,7 @@ public abstract class GameTest : IDisposable
     /// <summary>
     /// A private field of a script, as the scene holds it.
     /// </summary>
-    protected static T Get<T>(object target, string field) =>
-        (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    protected static T Get<T>(object target, string field) => (T)GameScene.Field(target, field).GetValue(target);
 
     /// <summary>
     /// The save file's two numbers: total length, then best score.
