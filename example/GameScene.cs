@@ -56,6 +56,9 @@ public class GameScene
 
         mainMenu = Make("Main Menu", Vector3.zero);
         mainMenu.layer = UILayer;
+        var leaderboardButton = Make("Leaderboard Button", new Vector3(6, -10, 0), mainMenu);
+        leaderboardButton.layer = UILayer;
+        leaderboardButton.AddComponent<BoxCollider2D>();
         maxScore = Text("Highscore", mainMenu);
         totalLength = Text("Total Length", mainMenu);
         scoreText = Text("Score", null);

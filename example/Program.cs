@@ -23,7 +23,7 @@ public static class Program
     }
 
     /// <summary>
-    /// Registers and loads scene 0.
+    /// Registers and loads scene 0, and runs its first frame.
     /// </summary>
     public static void Start()
     {
@@ -32,6 +32,7 @@ public static class Program
         Application.quitting += Quit;
         GameScene.Register();
         SceneManager.LoadScene(0);
+        Engine.Frame();
         Engine.Frame();
     }
 
@@ -92,6 +93,11 @@ public static class Program
                 break;
         }
         for (int i = 0; i < frames; i++)
+        {
+            Engine.Frame();
+        }
+        // A new scene shows its first frame before the next input, as on a screen.
+        if (GameScene.Current != scene)
         {
             Engine.Frame();
         }

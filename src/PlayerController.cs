@@ -75,14 +75,14 @@ public class PlayerController : MonoBehaviour
         // Don't run if on UI with First Touch finger || if gameManager.moving is false
         if (gameManager.moving == false && Input.touchCount > 0)
         {
-            Vector2 mousePos = Input.GetTouch(0).position;
+            Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
             RaycastHit2D hit;
 
-            hit = Physics2D.Raycast(Camera.main.transform.position, mousePos, Mathf.Infinity);
+            hit = Physics2D.Raycast(mousePos, Vector2.zero, Mathf.Infinity);
 
             // While not moving, a touch that hits the UI layer is ignored so menu buttons do not
             // start a swing.
-            if (hit.transform.gameObject.layer == UI)
+            if (hit.transform != null && ((1 << hit.transform.gameObject.layer) & UI) != 0)
             {
                 return;
             }
@@ -140,6 +140,13 @@ public class PlayerController : MonoBehaviour
         gameManager.GameStarted();
 
         Debug.DrawRay(transform.position, rb.velocity.normalized * 2f, Color.blue, 0.1f);
+
+        // With nothing to hang from within reach, no rope is cast.
+        if (!hit)
+        {
+            StopSwing();
+            return;
+        }
 
         joint.connectedAnchor = hit.point;
         // The rope length is measured from the mouth, not the body centre.

@@ -200,6 +200,8 @@ namespace UnityEngine
             Engine.scene.OfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera" && c.gameObject.activeInHierarchy);
 
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
     }
 
     /// <summary>

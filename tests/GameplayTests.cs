@@ -48,7 +48,9 @@ public class GameplayTests : GameTest
     [Fact]
     public void SwingAnchorsOnTheCeilingAheadUntilLetGo()
     {
-        Play("wait 1", "touch 500 300");
+        Play("touch 6 -10", "lift");
+        Assert.True(Scene.mainMenu.activeSelf && !Rope.enabled);
+        Play("touch 500 300");
         Assert.False(Scene.mainMenu.activeSelf);
         Assert.True(Scene.scoreText.enabled);
         Assert.True(Scene.camera.transform.GetChild(0).gameObject.activeSelf);
@@ -60,6 +62,9 @@ public class GameplayTests : GameTest
         Play("press", "wait 30");
         Assert.True(Rope.enabled && Rope.connectedAnchor.x > Player.position.x && Player.position.x > 0);
         Play("release");
+        Assert.False(Rope.enabled);
+        Put(Player.position.x, 2);
+        Play("press");
         Assert.False(Rope.enabled);
 
         Wall.transform.position = Player.position + new Vector3(5, 0, 0);
@@ -107,7 +112,7 @@ public class GameplayTests : GameTest
         Play("wait 2");
         float obstacleX = Obstacles[1].transform.position.x;
         Put(obstacleX, Collider(1).position.y + Collider(1).localScale.y / 2 + 0.4f);
-        Play("wait 1");
+        Play("wait 2");
         Put(obstacleX + 3.5f, -5);
         Play("wait 20");
         Assert.Equal((2 + (int)((obstacleX + 3.5f) / 10)).ToString(), Scene.scoreText.text);
@@ -172,7 +177,7 @@ public class GameplayTests : GameTest
     {
         Play("press", "wait 5");
         Collider(1).position = Player.position - new Vector3(0, Collider(1).localScale.y / 2 + 0.4f, 0);
-        Play("wait 1");
+        Play("wait 2");
         Assert.False(Rope.enabled);
         Play("release", "press");
         Assert.False(Rope.enabled);
