@@ -148,9 +148,9 @@ public class GameManager : MonoBehaviour
     {
         perfectText.transform.localScale = Vector3.one;
 
-        Vector3 v3 = new Vector3(player.transform.position.x, player.transform.position.y + 1, 0);
+        Vector3 abovePlayer = new Vector3(player.transform.position.x, player.transform.position.y + 1, 0);
 
-        perfectText.transform.position = Camera.main.WorldToScreenPoint(v3);
+        perfectText.transform.position = Camera.main.WorldToScreenPoint(abovePlayer);
 
         perfectText.gameObject.SetActive(true);
 
@@ -248,9 +248,7 @@ public class GameManager : MonoBehaviour
             gameOverVisable = true;
 
             // Shows End Screen and Score
-            int tempHighscore = saveData.maxScore;
-
-            if (score > tempHighscore)
+            if (score > saveData.maxScore)
             {
                 finalScore.text = "New Highscore: \n" + score.ToString();
             }
