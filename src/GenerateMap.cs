@@ -66,13 +66,13 @@ public class GenerateMap : MonoBehaviour
         float obsPosX = player.position.x + 40;
 
         // Spawning of Top Blocks
-        Obstacle clone1 = Instantiate(obstacle, new Vector2(obsPosX, 0), Quaternion.identity);
+        Obstacle topBlock = Instantiate(obstacle, new Vector2(obsPosX, 0), Quaternion.identity);
 
-        clone1.SpawnSprites(rng);
+        topBlock.SpawnSprites(rng);
 
-        obstacles.Add(clone1);
+        obstacles.Add(topBlock);
 
-        GoHere(rng, clone1);
+        GoHere(rng, topBlock);
 
         // Spawning of Bottom Blocks
 
@@ -85,33 +85,30 @@ public class GenerateMap : MonoBehaviour
             yScale = 0;
         }
 
-        Obstacle clone2 = Instantiate(obstacle, new Vector2(obsPosX, -14), Quaternion.identity);
+        Obstacle bottomBlock = Instantiate(obstacle, new Vector2(obsPosX, -14), Quaternion.identity);
 
-        clone2.SpawnSprites(yScale);
+        bottomBlock.SpawnSprites(yScale);
 
-        obstacles.Add(clone2);
+        obstacles.Add(bottomBlock);
 
         // Making Edges for clean look
 
-        Obstacle clone3 = Instantiate(obstacle, new Vector2(obsPosX, -14), Quaternion.identity);
+        Obstacle edgeBlock = Instantiate(obstacle, new Vector2(obsPosX, -14), Quaternion.identity);
 
         // Negative height builds a 10-unit block rising from y -14, rotated for the edge look.
-        clone3.SpawnSprites(-10);
-        clone3.transform.rotation = Quaternion.Euler(0, 0, 180);
-        obstacles.Add(clone3);
+        edgeBlock.SpawnSprites(-10);
+        edgeBlock.transform.rotation = Quaternion.Euler(0, 0, 180);
+        obstacles.Add(edgeBlock);
 
         // Only the top block sets the right edge used for the perfect-pass bonus.
-        GameManager.Instance.ObstacleCalcRightEdge(clone1.transform);
+        GameManager.Instance.ObstacleCalcRightEdge(topBlock.transform);
     }
 
     public void DestroyObstacle(Obstacle obs)
     {
-        Obstacle obsClone;
-        obsClone = obs;
-
         obstacles.Remove(obs);
 
-        Destroy(obsClone.gameObject);
+        Destroy(obs.gameObject);
     }
 
     /// <summary>
@@ -121,13 +118,11 @@ public class GenerateMap : MonoBehaviour
     {
         while (obstacles.Count > 0)
         {
-            Obstacle obstacle;
+            Obstacle obs = obstacles[0];
 
-            obstacle = obstacles[0];
+            obstacles.Remove(obs);
 
-            obstacles.Remove(obstacle);
-
-            Destroy(obstacle.gameObject);
+            Destroy(obs.gameObject);
         }
     }
 
@@ -140,15 +135,15 @@ public class GenerateMap : MonoBehaviour
         }
     }
 
-    public void GoHere(int rng, Obstacle check) 
+    public void GoHere(int rng, Obstacle block) 
     {
         // Only one marker may exist at a time; ResetGoHere clears the count.
         if (goHereCount < 1)
         {
             goHereCount++;
-            GameObject goCake = Instantiate(goHere, new Vector2(player.position.x + 2.5f, -2 -rng), Quaternion.identity);
-            goCake.transform.SetParent(mainCam);
-            check.goHere = goCake;
+            GameObject marker = Instantiate(goHere, new Vector2(player.position.x + 2.5f, -2 -rng), Quaternion.identity);
+            marker.transform.SetParent(mainCam);
+            block.goHere = marker;
         }
     }
 
@@ -156,9 +151,9 @@ public class GenerateMap : MonoBehaviour
     {
         if (rooms.Count < 4)
         {
-            GameObject room1 = Instantiate(room, new Vector3(roomOffset, 0, 0), Quaternion.identity);
+            GameObject newRoom = Instantiate(room, new Vector3(roomOffset, 0, 0), Quaternion.identity);
 
-            rooms.Add(room1);
+            rooms.Add(newRoom);
 
             roomOffset += 30;
             roomCounter++;
@@ -167,11 +162,10 @@ public class GenerateMap : MonoBehaviour
         // A room is removed once its x is more than 40 units behind the player.
         if (rooms[0].transform.position.x - player.transform.position.x < -40)
         {
-            GameObject obj;
-            obj = rooms[0];
+            GameObject oldRoom = rooms[0];
 
-            rooms.Remove(rooms[0]);
-            Destroy(obj);
+            rooms.Remove(oldRoom);
+            Destroy(oldRoom);
         }
     }
 }
