@@ -75,14 +75,12 @@ public class PlayerController : MonoBehaviour
         // Don't run if on UI with First Touch finger || if gameManager.moving is false
         if (gameManager.moving == false && Input.touchCount > 0)
         {
-            Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
-            RaycastHit2D hit;
-
-            hit = Physics2D.Raycast(mousePos, Vector2.zero, Mathf.Infinity);
+            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            RaycastHit2D touchHit = Physics2D.Raycast(touchPos, Vector2.zero, Mathf.Infinity);
 
             // While not moving, a touch that hits the UI layer is ignored so menu buttons do not
             // start a swing.
-            if (hit.transform != null && ((1 << hit.transform.gameObject.layer) & UI) != 0)
+            if (touchHit.transform != null && ((1 << touchHit.transform.gameObject.layer) & UI) != 0)
             {
                 return;
             }
